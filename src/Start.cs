@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Windows.Forms;
 using WebSocket4Net;
 
@@ -13,6 +14,7 @@ namespace WindowsFormsApp1
         }
         private BackgroundWorker backgroundWorker1;
         private Label label1;
+        private WebSocket ws;
 
         private System.ComponentModel.IContainer components = null;
         private void Start_Load(object sender, EventArgs e)
@@ -109,7 +111,12 @@ namespace WindowsFormsApp1
 
         private void backgroundWorker1_DoWork_1(object sender, DoWorkEventArgs e)
         {
-
+            ws = new WebSocket(ConfigurationManager.AppSettings["ServerAddress"]);
+            ws.Opened += Ws_Opened;
+            ws.Closed += Ws_Closed;
+            ws.DataReceived += Ws_DataReceived;
+            ws.MessageReceived += Ws_MessageReceived;
+            ws.Open();
         }
     }
 }
