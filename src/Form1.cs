@@ -33,6 +33,7 @@ namespace WindowsFormsApp1
             {
                 components.Dispose();
             }
+            if (disposing) timer.Dispose();
             base.Dispose(disposing);
         }
 
@@ -87,7 +88,7 @@ namespace WindowsFormsApp1
             base.OnPaint(e);
         }
 
-        protected override async void OnKeyUp(KeyEventArgs e) //キーが押されました
+        protected override async void OnKeyDown(KeyEventArgs e) //キーが押されました
         {
             //player
             if (e.KeyCode == Keys.A) { player1.MoveR = false; player1.MoveL = true; }
@@ -116,6 +117,14 @@ namespace WindowsFormsApp1
                 
             }
 
+            base.OnKeyDown(e);
+        }
+        protected override void OnKeyUp(KeyEventArgs e) //キーが離されました
+        {
+            if (e.KeyCode == Keys.A) player1.MoveL = false;
+            if (e.KeyCode == Keys.D) player1.MoveR = false;
+            if (e.KeyCode == Keys.J) player2.MoveL = false;
+            if (e.KeyCode == Keys.L) player2.MoveR = false;
             base.OnKeyUp(e);
         }
         private async Task waitTime(int time,bool b)
@@ -243,7 +252,8 @@ namespace WindowsFormsApp1
         {
             if (MoveR)
             {
-                if (x + Bitmap.Width - 3 < 500)
+                // Keeps the right edge at 499 or less after a step of 3.
+                if (x + Bitmap.Width + 3 < 500)
                 {
                     x += 3;
                 }
@@ -278,6 +288,7 @@ namespace WindowsFormsApp1
             if (!IsDead) {
                 graphics.DrawImage(Bitmap,new Point(x, y));
             }
+            back.Dispose(); back2.Dispose(); normalball.Dispose(); normalball2.Dispose();
         }
 
     }

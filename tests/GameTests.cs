@@ -35,7 +35,7 @@ namespace WindowsFormsApp1.Tests
 
         void Key(Keys key)
         {
-            Forms.Call(game, "OnKeyUp", new KeyEventArgs(key));
+            Forms.Call(game, "OnKeyDown", new KeyEventArgs(key));
         }
 
         int Shots(string list)
