@@ -24,7 +24,7 @@ namespace WindowsFormsApp1
             backgroundWorker1.RunWorkerAsync();
         }
 
-        private void Start_MouseDowm(object sender, MouseEventArgs e)
+        private void Start_MouseDown(object sender, MouseEventArgs e)
         {
             twoplayer twoplayer = new twoplayer();
             twoplayer.Show();
@@ -103,7 +103,7 @@ namespace WindowsFormsApp1
             this.Name = "Start";
             this.Text = "Form2";
             this.Load += new System.EventHandler(this.Start_Load);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Start_MouseDowm);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Start_MouseDown);
             this.ResumeLayout(false);
             this.PerformLayout();
 
