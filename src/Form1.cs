@@ -241,9 +241,9 @@ namespace WindowsFormsApp1
         public player(Bitmap bitmap,bool p_1)
         {
             Bitmap = bitmap;
-            x = ((500 - Bitmap.Width) / 2);
+            x = (500 - Bitmap.Width) / 2;
             // Player 1's top edge is at y=560, and player 2's bottom edge is at y=140.
-            y =(int)( p_1 ?( 560 ) :(140 - Bitmap.Height));
+            y = p_1 ? 560 : 140 - Bitmap.Height;
             IsDead = false;
             P1 = p_1;
         }
@@ -283,7 +283,7 @@ namespace WindowsFormsApp1
 
                 // One filled square per 50 energy, up to 10. Player 1's i=9 square starts at
                 // 8.2+442.8 = 451, and player 2's i=0 square spans 450.8 to 491.8.
-                graphics.FillRectangle(P1 ? normalball2 : normalball, P1 ? (float)(8.2 + 49.2*i) : (float)((450.8 - 49.2 * i)) , P1 ? 659 : 0, 41, 41);
+                graphics.FillRectangle(P1 ? normalball2 : normalball, P1 ? (float)(8.2 + 49.2*i) : (float)(450.8 - 49.2 * i) , P1 ? 659 : 0, 41, 41);
             }
             if (!IsDead) {
                 graphics.DrawImage(Bitmap,new Point(x, y));
